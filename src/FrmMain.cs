@@ -41,7 +41,9 @@ namespace HistGramEqualize
 
             if (StrLoadFile.ShowDialog() == DialogResult.OK)
             {
+                Image OldImage = Pic.Image;
                 Pic.Image =(Bitmap)Bitmap.FromFile(StrLoadFile.FileName);
+                OldImage.Dispose();
             }
         }
         private void CmdConvertToGrayMode_Click(object sender, EventArgs e)
