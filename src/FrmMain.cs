@@ -42,7 +42,7 @@ namespace HistGramEqualize
             if (StrLoadFile.ShowDialog() == DialogResult.OK)
             {
                 Image OldImage = Pic.Image;
-                Pic.Image =(Bitmap)Bitmap.FromFile(StrLoadFile.FileName);
+                Pic.Image =Image.FromFile(StrLoadFile.FileName);
                 OldImage.Dispose();
             }
         }
@@ -113,15 +113,14 @@ namespace HistGramEqualize
                 ColorPalette pal = DestBmp.Palette; //获得灰度图像的调色板指针
                 for (i = 0; i < pal.Entries.Length; i++)
                 {
-                    ref Color e = ref pal.Entries[i];
-                    e = Color.FromArgb(255, i, i, i);
+                    pal.Entries[i] = Color.FromArgb(255, i, i, i);
                 }
                 DestBmp.Palette = pal; //把调色板赋值到灰度图像
                 BitmapData DestData = DestBmp.LockBits(new Rectangle(0, 0, DestBmp.Width, DestBmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format8bppIndexed); //锁定灰度图像
 
                 Width = SrcData.Width;
                 Height = SrcData.Height;
-                SrcStride = (int)SrcData.Stride;
+                SrcStride = SrcData.Stride;
                 DestStride = DestData.Stride;
 
                 byte* pSrcPixel, pDestPixel;
@@ -188,8 +187,6 @@ namespace HistGramEqualize
                         C = *(pixBuffer - BufferWidth); // 上边像素值
                         D = *(pixBuffer + BufferWidth); // 下边像素值
                         G1 = A - B;
-                        G1 = Math.Abs(G1);
-
                         if (G1 < 0)
                             G1 = -G1;
 
