@@ -34,15 +34,15 @@ namespace HistGramEqualize
         static extern IntPtr GlobalFree(IntPtr Handle);
         private void CmdLoad_Click(object sender, EventArgs e)
         {
-            OpenFileDialog StrLoadFile = new OpenFileDialog();
-            StrLoadFile.Filter = "Bitmap files (*.bmp)|*.bmp|Jpeg files (*.jpg)|*.jpg|Png files (*.png)|*.png|All valid files (*.bmp/*.jpg/*.png)|*.bmp;*.jpg;*.png";
-            StrLoadFile.FilterIndex = 4;
-            StrLoadFile.RestoreDirectory = true;
+            OpenFileDialog LoadFileDialog = new OpenFileDialog();
+            LoadFileDialog.Filter = "Bitmap files (*.bmp)|*.bmp|Jpeg files (*.jpg)|*.jpg|Png files (*.png)|*.png|All valid files (*.bmp/*.jpg/*.png)|*.bmp;*.jpg;*.png";
+            LoadFileDialog.FilterIndex = 4;
+            LoadFileDialog.RestoreDirectory = true;
 
-            if (StrLoadFile.ShowDialog() == DialogResult.OK)
+            if (LoadFileDialog.ShowDialog() == DialogResult.OK)
             {
                 Image OldImage = Pic.Image;
-                Pic.Image =Image.FromFile(StrLoadFile.FileName);
+                Pic.Image =Image.FromFile(LoadFileDialog.FileName);
                 OldImage.Dispose();
             }
         }
@@ -147,8 +147,8 @@ namespace HistGramEqualize
         {
             int Width, Height, Stride;
             int i, j;
-            int Numerator = 0;
-            long Denominator = 0;
+            int Denominator = 0;
+            long Numerator = 0;
             unsafe
             {
                 BitmapData bd = GrayBmp.LockBits(new Rectangle(0, 0, GrayBmp.Width, GrayBmp.Height), ImageLockMode.ReadOnly, PixelFormat.Format8bppIndexed);                              //获取图像锁定情况 便于获得图片信息
@@ -196,13 +196,13 @@ namespace HistGramEqualize
 
                         if (G1 > G2)
                         {
-                            Numerator += G1;
-                            Denominator += ((*pixBuffer) * G1);
+                            Denominator += G1;
+                            Numerator += ((*pixBuffer) * G1);
                         }
                         else
                         {
-                            Numerator += G2;
-                            Denominator += ((*pixBuffer) * G2);
+                            Denominator += G2;
+                            Numerator += ((*pixBuffer) * G2);
                         }
 
                         pixBuffer++;// 指向下一个有效像素
@@ -213,22 +213,22 @@ namespace HistGramEqualize
                 byte FirstPixel = *Src;
                 GrayBmp.UnlockBits(bd);
                 
-                if (Numerator == 0)
+                if (Denominator == 0)
                     return FirstPixel;
-                return (byte)(Denominator / Numerator);
+                return (byte)(Numerator / Denominator);
             }
 
 
         }
         private  unsafe void Threshold(Bitmap GrayBmp, byte Threshold)
         {
-            BitmapData Bmp=GrayBmp.LockBits(new Rectangle(0,0,GrayBmp.Width,GrayBmp.Height), ImageLockMode.ReadWrite,PixelFormat.Format8bppIndexed);
-            byte* Src=(byte*)Bmp.Scan0.ToPointer();
-            for (int i = 0; i < Bmp.Height * Bmp.Stride;i++)
+            BitmapData bd=GrayBmp.LockBits(new Rectangle(0,0,GrayBmp.Width,GrayBmp.Height), ImageLockMode.ReadWrite,PixelFormat.Format8bppIndexed);
+            byte* Src=(byte*)bd.Scan0.ToPointer();
+            for (int i = 0; i < bd.Height * bd.Stride;i++)
             {
                 Src[i] = Src[i] > Threshold ? (byte)255 : (byte)0;
             }
-            GrayBmp.UnlockBits(Bmp);
+            GrayBmp.UnlockBits(bd);
         }
 
     }   
